@@ -1,0 +1,6 @@
+namespace TalvaVel.DeskRest.Messages
+{
+    internal class ManagerBegan
+    {
+    }
+}

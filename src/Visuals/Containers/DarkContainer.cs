@@ -1,0 +1,8 @@
+using System.Windows.Controls;
+
+namespace TalvaVel.DeskRest.Visuals.Containers
+{
+    class DarkContainer : ContentControl
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using System.Windows.Controls;
+
+namespace TalvaVel.DeskRest.Visuals.Containers
+{
+    class PlainContainer : ContentControl
+    {
+
+    }
+}

@@ -1,0 +1,13 @@
+using TalvaVel.DeskRest.Resources;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Documents;
+
+namespace TalvaVel.DeskRest.Visuals.Glyphs;
+internal partial class ResetGlyph : BaseGlyph
+{
+    public ResetGlyph()
+    {
+        InitializeComponent();
+    }
+}

@@ -1,0 +1,14 @@
+using TalvaVel.DeskRest.Resources;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Documents;
+
+namespace TalvaVel.DeskRest.Visuals.Glyphs;
+internal partial class ReturnGlyph : BaseGlyph
+{
+    public ReturnGlyph()
+    {
+        InitializeComponent();
+    }
+
+}
