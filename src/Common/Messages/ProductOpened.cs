@@ -1,0 +1,6 @@
+namespace TalvaVel.Common.Messages
+{
+    internal class ProductOpened
+    {
+    }
+}

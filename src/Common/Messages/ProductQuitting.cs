@@ -1,0 +1,7 @@
+namespace TalvaVel.Common.Messages
+{
+    internal class ProductQuitting
+    {
+        public bool Cancel { get; set; }
+    }
+}
