@@ -40,10 +40,8 @@ internal partial class App : Application
                 Product.Open();
             });
         }
-        catch (LocalException exception)
+        catch (LocalException)
         {
-            Logger.Info(exception);
-
             Shutdown();
         }
     }

@@ -67,7 +67,7 @@ internal class WebControl : ContentControl
     {
         var uri = new Uri(url);
         if (uri.Scheme == Uri.UriSchemeHttp || uri.Scheme == Uri.UriSchemeHttps || uri.Scheme == Uri.UriSchemeMailto)
-            System.Diagnostics.Process.Start(url);
+            System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(url) { UseShellExecute = true });
     }
 
     private void HandleWebBrowserNavigateError(object sender, WebBrowser2NavigateErrorEventArgs e)
