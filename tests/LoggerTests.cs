@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Net;
 using TalvaVel.Common.Exceptions;
 using TalvaVel.Common.Utilities;
 using TalvaVel.DeskRest.Utilities;
@@ -32,7 +33,7 @@ public class LoggerTests
             }
             while (!body.Contains("remote-marker"));
 
-            Assert.Contains(Service.Identify(), body);
+            Assert.Contains("\"user\":{\"id\":\"hg-" + Dns.GetHostName() + "\"", body);
         }
         Assert.DoesNotContain(bodies, body => body.Contains("local-marker"));
     }

@@ -62,12 +62,14 @@ public class ServiceTests
         Assert.False(Service.Enabled);
     }
 
-    [Fact]
-    public void WithoutKeyTheServiceDoesNotStart()
+    [Theory]
+    [InlineData("hgsdk.dll", "")]
+    [InlineData("missing.dll", "service-key")]
+    public void WithoutKeyOrLibraryTheServiceDoesNotStart(string file, string key)
     {
         Preferences.Instance.ServiceEnabled = false;
 
-        using (Service.Initiate(AddonPath, string.Empty, Preferences.Instance))
+        using (Service.Initiate(Path.Combine(AppContext.BaseDirectory, file), key, Preferences.Instance))
         {
             Assert.Throws<InvalidOperationException>(() => Service.Enable());
             Assert.False(Service.Enabled);

@@ -13,6 +13,7 @@ public class TrackerTests
     public void WorkIsRecordedUntilTheTrackerIsDisposed()
     {
         Preferences.Instance.AppPlayed = true;
+        Preferences.Instance.TrackerId = string.Empty;
         using var server = new LocalServer();
         var tracker = Tracker.Initiate("tracker-key", server.Address, Preferences.Instance);
 
