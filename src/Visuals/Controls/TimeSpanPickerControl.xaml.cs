@@ -63,14 +63,14 @@ internal partial class TimeSpanPickerControl : BaseControl
 
     private void UpdateText(TimeSpan value)
     {
-        if (Hours.Text != value.Hours.ToString("D2"))
+        if (!int.TryParse(Hours.Text, out int hours) || hours != value.Hours)
         {
             Hours.TextChanged -= HandleHoursTextChanged;
             Hours.Text = value.Hours.ToString("D2");
             Hours.TextChanged += HandleHoursTextChanged;
         }
 
-        if (Minutes.Text != value.Minutes.ToString("D2"))
+        if (!int.TryParse(Minutes.Text, out int minutes) || minutes != value.Minutes)
         {
             Minutes.TextChanged -= HandleMinutesTextChanged;
             Minutes.Text = value.Minutes.ToString("D2");

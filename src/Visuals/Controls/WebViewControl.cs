@@ -39,7 +39,7 @@ namespace TalvaVel.DeskRest.Visuals.Controls
             {
                 _request = new() { Target = target };
             }
-            else
+            else if (!string.IsNullOrEmpty(target))
             {
                 _view.CoreWebView2.Navigate(target);
             }
@@ -120,7 +120,7 @@ namespace TalvaVel.DeskRest.Visuals.Controls
                         {
                             _view.CoreWebView2.NavigateToString(_request.Content);
                         }
-                        else if (_request.Target is not null)
+                        else if (!string.IsNullOrEmpty(_request.Target))
                         {
                             _view.CoreWebView2.Navigate(_request.Target);
                         }
