@@ -66,8 +66,8 @@ namespace TalvaVel.Common
             System.Threading.Tasks.TaskScheduler.UnobservedTaskException
                 += HandleTaskException;
 
-            _mutex = new Mutex(true, _appId, out bool isGood);
-            if (!isGood)
+            _mutex = new Mutex(true, _appId, out bool createdNew);
+            if (!createdNew)
             {
                 throw new LocalException("Another instance is already running.");
             }

@@ -103,7 +103,7 @@ internal class Manager
     {
         TrackAppPlayed();
 
-        OnWork(new ManagerWorked());
+        OnWorked(new ManagerWorked());
     }
 
     private void TrackAppPlayed()
@@ -139,7 +139,7 @@ internal class Manager
         Publisher<ManagerRested>.Publish(message);
     }
 
-    private void OnWork(ManagerWorked message)
+    private void OnWorked(ManagerWorked message)
     {
         Publisher<ManagerWorked>.Publish(message);
     }
