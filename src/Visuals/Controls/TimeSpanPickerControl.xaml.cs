@@ -50,8 +50,7 @@ internal partial class TimeSpanPickerControl : BaseControl
         var value = (TimeSpan)baseValue;
         var hours = value.Ticks / TimeSpan.TicksPerHour;
         var minutes = value.Minutes;
-        value = CreateTime(hours, minutes);
-        return value;
+        return CreateTime(hours, minutes);
     }
 
     private static TimeSpan CreateTime(long hours, long minutes)

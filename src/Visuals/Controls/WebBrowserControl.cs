@@ -66,7 +66,6 @@ internal class WebBrowserControl : ContentControl
     private static void OnSourceChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
     {
         var control = (WebBrowserControl)d;
-        var src = e.NewValue as string;
-        control.Navigate(src);
+        control.Navigate(e.NewValue as string);
     }
 }

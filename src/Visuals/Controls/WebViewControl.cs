@@ -73,9 +73,8 @@ namespace TalvaVel.DeskRest.Visuals.Controls
         private static void OnSourceChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var control = (WebViewControl)d;
-            var reload = e.NewValue as string;
 
-            control.Navigate(reload);
+            control.Navigate(e.NewValue as string);
         }
 
         private void HandleLoaded(object sender, RoutedEventArgs e)
